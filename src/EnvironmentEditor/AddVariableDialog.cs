@@ -1,0 +1,6 @@
+namespace EnvironmentEditor
+{
+    public class AddVariableDialog : VariableEditDialog
+    {
+    }
+}
