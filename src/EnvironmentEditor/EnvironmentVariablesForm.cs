@@ -74,11 +74,11 @@ namespace EnvironmentEditor
             // 
             this.grid.AllowUserToDeleteRows = false;
             this.grid.AllowUserToOrderColumns = true;
-            this.grid.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             this.grid.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.grid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.keyColumn,
             this.valueColumn});
+            this.grid.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
             this.grid.Location = new System.Drawing.Point(17, 12);
             this.grid.MultiSelect = false;
             this.grid.Name = TextHelper.GetText("");
