@@ -220,7 +220,7 @@ namespace EnvironmentEditor
             InitializeComponent();
             EnvironmentEntry h = new EnvironmentEntry(TextHelper.GetText("@\u00198 \u000e0\u001b\u0002 \v?U&\u001f;\u0001!U&I2\u0004"), TextHelper.GetText("P\u00020 |\u0019*\u00012\u001f"));
             EnvironmentTargetlsit.Items.Add(h);
-            EnvironmentEntry h2 = new EnvironmentEntry(TextHelper.GetText("P\u001aumIm"), TextHelper.GetText("\u0010?Q)M=%+M\u0004"));
+            EnvironmentEntry h2 = new EnvironmentEntry(TextHelper.GetText("q%00=>.)?H\u0006&/<)>>;'/?0"), TextHelper.GetText("\u0010?Q)M=%+M\u0004"));
             EnvironmentTargetlsit.Items.Insert(0, h2);
             EnvironmentTargetlsit.DisplayMember = TextHelper.GetText("T\u0010(");
             EnvironmentTargetlsit.ValueMember = TextHelper.GetText("1\u001f\u001e");
@@ -283,7 +283,7 @@ namespace EnvironmentEditor
         {
             grid.Rows.Clear();
 
-            if (envvar == TextHelper.GetText("ZHH")) 
+            if (envvar == TextHelper.GetText("OL8O6B")) 
             {
                 foreach (System.Collections.DictionaryEntry de in Environment.GetEnvironmentVariables(GetTargetType()))
                 {
