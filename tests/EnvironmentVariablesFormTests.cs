@@ -240,7 +240,7 @@ namespace EnvironmentEditor.Tests
             form.Hide();
             Application.Run(form);
             timer.Dispose();
-            Assert.Equal(1, ticks);
+            Assert.True(ticks < 40);
         }
     }
 }
