@@ -307,12 +307,14 @@ namespace EnvironmentEditor
             p.tg  = GetTargetType();    
             p.attribute = TextHelper.GetText("8 ?O6BA4\u0012\u0016/?I6H");
             p.ShowDialog();
+            p.Dispose();
             updateEnvironmentVariable(EnvirnomentVariables.SelectedItem.ToString());
         }
         private void btn_open_Click(object sender, EventArgs e)
         {
             AddVariableDialog p = new AddVariableDialog();
             p.ShowDialog();
+            p.Dispose();
         }
         private void grid_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
@@ -384,6 +386,7 @@ namespace EnvironmentEditor
             }
 
             value_changed.ShowDialog();
+            value_changed.Dispose();
             updateEnvironmentVariable(EnvirnomentVariables.SelectedItem.ToString());
         }
     }
