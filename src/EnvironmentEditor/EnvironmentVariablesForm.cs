@@ -23,21 +23,21 @@ namespace EnvironmentEditor
 
         public class EnvironmentEntry
         {
-            private string b11 = string.Empty;
-            private string b13 = string.Empty;
+            private string m_key = string.Empty;
+            private string m_value = string.Empty;
 
-            public EnvironmentEntry(string b1, string b3) { b11 = b1; b13 = b3; }
-            public override string ToString() { return b13; }
+            public EnvironmentEntry(string key, string value) { m_key = key; m_value = value; }
+            public override string ToString() { return m_value; }
 
             public string Key
             {
-                get { return b11; }
-                set { b11 = value; }
+                get { return m_key; }
+                set { m_key = value; }
             }
             public string Value
             {
-                get { return b13; }
-                set { b13 = value; }
+                get { return m_value; }
+                set { m_value = value; }
             }
         }
 
