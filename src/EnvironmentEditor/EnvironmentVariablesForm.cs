@@ -218,10 +218,8 @@ namespace EnvironmentEditor
         public EnvironmentVariablesForm()
         {
             InitializeComponent();
-            EnvironmentEntry h = new EnvironmentEntry(TextHelper.GetText("@\u00198 \u000e0\u001b\u0002 \v?U&\u001f;\u0001!U&I2\u0004"), TextHelper.GetText("P\u00020 |\u0019*\u00012\u001f"));
-            EnvironmentTargetlsit.Items.Add(h);
-            EnvironmentEntry h2 = new EnvironmentEntry(TextHelper.GetText("q%00=>.)?H\u0006&/<)>>;'/?0"), TextHelper.GetText("\u0010?Q)M=%+M\u0004"));
-            EnvironmentTargetlsit.Items.Insert(0, h2);
+            EnvironmentTargetlsit.Items.Add(new EnvironmentEntry(TextHelper.GetText("@\u00198 \u000e0\u001b\u0002 \v?U&\u001f;\u0001!U&I2\u0004"), TextHelper.GetText("P\u00020 |\u0019*\u00012\u001f")));
+            EnvironmentTargetlsit.Items.Insert(0, new EnvironmentEntry(TextHelper.GetText("q%00=>.)?H\u0006&/<)>>;'/?0"), TextHelper.GetText("\u0010?Q)M=%+M\u0004")));
             EnvironmentTargetlsit.DisplayMember = TextHelper.GetText("T\u0010(");
             EnvironmentTargetlsit.ValueMember = TextHelper.GetText("1\u001f\u001e");
             EnvironmentTargetlsit.SelectedIndex = 0;
@@ -272,12 +270,10 @@ namespace EnvironmentEditor
             grid.Rows.Clear();
             foreach ( System.Collections.DictionaryEntry de in Environment.GetEnvironmentVariables(GetTargetType()))
             {
-                EnvironmentEntry env = new EnvironmentEntry(de.Value.ToString(), de.Key.ToString());
-                EnvirnomentVariables.Items.Add(env);
+                EnvirnomentVariables.Items.Add(new EnvironmentEntry(de.Value.ToString(), de.Key.ToString()));
                 grid.Rows.Add(de.Key, de.Value);
             }
-            EnvironmentEntry h2 = new EnvironmentEntry(TextHelper.GetText("ZHH"), TextHelper.GetText("OL8O6B"));
-            EnvirnomentVariables.Items.Insert(0, h2);
+            EnvirnomentVariables.Items.Insert(0, new EnvironmentEntry(TextHelper.GetText("ZHH"), TextHelper.GetText("OL8O6B")));
         }
         private void updateEnvironmentVariable(String envvar) 
         {
@@ -294,9 +290,8 @@ namespace EnvironmentEditor
             {
                 string value = Environment.GetEnvironmentVariable(envvar, GetTargetType());
                 if (value == null) return;
-                string[] multi_column = value.Split(';');
-                foreach (String c in multi_column)
-                     grid.Rows.Add(envvar, c);
+                foreach (String part in value.Split(';'))
+                     grid.Rows.Add(envvar, part);
             }
         }
         private void grid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
@@ -339,8 +334,7 @@ namespace EnvironmentEditor
 
         private void deleteEnvironmentalVariablesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            DataGridViewCellMouseEventArgs d = m_data;
-            if (d == null) return;
+            if (m_data == null) return;
             if (m_data.RowIndex == -1) return;
             if (m_data.RowIndex >= grid.Rows.Count - 1) return;
 
