@@ -42,7 +42,7 @@ namespace EnvironmentEditor.Tests
         }
 
         private DataGridView Grid { get { return Get<DataGridView>("grid"); } }
-        private ComboBox Variables { get { return Get<ComboBox>("EnvirnomentVariables"); } }
+        private ComboBox Variables { get { return Get<ComboBox>("EnvironmentVariables"); } }
 
         private string[] GridColumn(int column)
         {
@@ -117,7 +117,7 @@ namespace EnvironmentEditor.Tests
         [Fact]
         public void StartFillsTargetsVariablesAndGrid()
         {
-            Assert.Equal(2, Get<ComboBox>("EnvironmentTargetlsit").Items.Count);
+            Assert.Equal(2, Get<ComboBox>("EnvironmentTargetList").Items.Count);
             Assert.True(Variables.Items.Count > 1);
             Assert.NotEmpty(GridColumn(0));
         }
@@ -125,7 +125,7 @@ namespace EnvironmentEditor.Tests
         [Fact]
         public void ChoosingATargetListsItsVariables()
         {
-            var targets = Get<ComboBox>("EnvironmentTargetlsit");
+            var targets = Get<ComboBox>("EnvironmentTargetList");
             targets.SelectedIndex = 1;
             Assert.Single(Variables.Items);
 

@@ -9,12 +9,12 @@ namespace EnvironmentEditor
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.DataGridView grid;
         private System.Windows.Forms.Button refresh;
-        private System.Windows.Forms.ComboBox EnvirnomentVariables;
+        private System.Windows.Forms.ComboBox EnvironmentVariables;
         private System.Windows.Forms.Button btn_exit;
-        private System.Windows.Forms.ComboBox EnvironmentTargetlsit;
+        private System.Windows.Forms.ComboBox EnvironmentTargetList;
         private System.Windows.Forms.Button btn_open;
         private System.Windows.Forms.ContextMenuStrip ContextMenuStrip_;
-        private System.Windows.Forms.ToolStripMenuItem changeEnvirontmentalVariablesasNoneToolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem changeEnvironmentalVariablesasNoneToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem changeEnvironmentalVariablesasValueToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem deleteEnvironmentalVariablesToolStripMenuItem;
         private System.Windows.Forms.DataGridViewTextBoxColumn keyColumn;
@@ -59,12 +59,12 @@ namespace EnvironmentEditor
             this.valueColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.ContextMenuStrip_ = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.changeEnvironmentalVariablesasValueToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.changeEnvironmentalVariablesasNoneToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.deleteEnvironmentalVariablesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.refresh = new System.Windows.Forms.Button();
-            this.EnvirnomentVariables = new System.Windows.Forms.ComboBox();
+            this.EnvironmentVariables = new System.Windows.Forms.ComboBox();
             this.btn_exit = new System.Windows.Forms.Button();
-            this.EnvironmentTargetlsit = new System.Windows.Forms.ComboBox();
+            this.EnvironmentTargetList = new System.Windows.Forms.ComboBox();
             this.btn_open = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.grid)).BeginInit();
             this.ContextMenuStrip_.SuspendLayout();
@@ -113,7 +113,7 @@ namespace EnvironmentEditor
             // ContextMenuStrip_
             // 
             this.ContextMenuStrip_.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1,
+            this.changeEnvironmentalVariablesasNoneToolStripMenuItem,
             this.changeEnvironmentalVariablesasValueToolStripMenuItem,
             this.deleteEnvironmentalVariablesToolStripMenuItem});
             this.ContextMenuStrip_.Name = TextHelper.GetText("");
@@ -127,12 +127,12 @@ namespace EnvironmentEditor
             this.changeEnvironmentalVariablesasValueToolStripMenuItem.Text = TextHelper.GetText("");
             this.changeEnvironmentalVariablesasValueToolStripMenuItem.Click += new System.EventHandler(this.changeEnvironmentalVariablesasValueToolStripMenuItem_Click);
             // 
-            // changeEnvirontmentalVariablesasNoneToolStripMenuItem1
+            // changeEnvironmentalVariablesasNoneToolStripMenuItem
             // 
-            this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1.Name = TextHelper.GetText("");
-            this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1.Size = new System.Drawing.Size(213, 22);
-            this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1.Text = TextHelper.GetText("");
-            this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1.Click += new System.EventHandler(this.changeEnvirontmentalVariablesasNoneToolStripMenuItem1_Click);
+            this.changeEnvironmentalVariablesasNoneToolStripMenuItem.Name = TextHelper.GetText("");
+            this.changeEnvironmentalVariablesasNoneToolStripMenuItem.Size = new System.Drawing.Size(213, 22);
+            this.changeEnvironmentalVariablesasNoneToolStripMenuItem.Text = TextHelper.GetText("");
+            this.changeEnvironmentalVariablesasNoneToolStripMenuItem.Click += new System.EventHandler(this.changeEnvironmentalVariablesasNoneToolStripMenuItem_Click);
             // 
             // deleteEnvironmentalVariablesToolStripMenuItem
             // 
@@ -151,16 +151,16 @@ namespace EnvironmentEditor
             this.refresh.UseVisualStyleBackColor = true;
             this.refresh.Click += new System.EventHandler(this.refresh_Click);
             // 
-            // EnvirnomentVariables
+            // EnvironmentVariables
             // 
-            this.EnvirnomentVariables.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.EnvirnomentVariables.FormattingEnabled = true;
-            this.EnvirnomentVariables.Location = new System.Drawing.Point(566, 97);
-            this.EnvirnomentVariables.Name = TextHelper.GetText("");
-            this.EnvirnomentVariables.Size = new System.Drawing.Size(136, 20);
-            this.EnvirnomentVariables.Sorted = true;
-            this.EnvirnomentVariables.TabIndex = 3;
-            this.EnvirnomentVariables.SelectedIndexChanged += new System.EventHandler(this.EnvirnomentVariables_SelectedIndexChanged);
+            this.EnvironmentVariables.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.EnvironmentVariables.FormattingEnabled = true;
+            this.EnvironmentVariables.Location = new System.Drawing.Point(566, 97);
+            this.EnvironmentVariables.Name = TextHelper.GetText("");
+            this.EnvironmentVariables.Size = new System.Drawing.Size(136, 20);
+            this.EnvironmentVariables.Sorted = true;
+            this.EnvironmentVariables.TabIndex = 3;
+            this.EnvironmentVariables.SelectedIndexChanged += new System.EventHandler(this.EnvironmentVariables_SelectedIndexChanged);
             // 
             // btn_exit
             // 
@@ -172,14 +172,14 @@ namespace EnvironmentEditor
             this.btn_exit.UseVisualStyleBackColor = true;
             this.btn_exit.Click += new System.EventHandler(this.btn_exit_Click);
             // 
-            // EnvironmentTargetlsit
+            // EnvironmentTargetList
             // 
-            this.EnvironmentTargetlsit.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.EnvironmentTargetlsit.Location = new System.Drawing.Point(566, 12);
-            this.EnvironmentTargetlsit.Name = TextHelper.GetText("");
-            this.EnvironmentTargetlsit.Size = new System.Drawing.Size(136, 20);
-            this.EnvironmentTargetlsit.TabIndex = 5;
-            this.EnvironmentTargetlsit.SelectedIndexChanged += new System.EventHandler(this.EnviromentTargetlist_SelectedIndexChanged);
+            this.EnvironmentTargetList.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.EnvironmentTargetList.Location = new System.Drawing.Point(566, 12);
+            this.EnvironmentTargetList.Name = TextHelper.GetText("");
+            this.EnvironmentTargetList.Size = new System.Drawing.Size(136, 20);
+            this.EnvironmentTargetList.TabIndex = 5;
+            this.EnvironmentTargetList.SelectedIndexChanged += new System.EventHandler(this.EnvironmentTargetList_SelectedIndexChanged);
             // 
             // btn_open
             // 
@@ -197,10 +197,10 @@ namespace EnvironmentEditor
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(714, 335);
-            this.Controls.Add(this.EnvironmentTargetlsit);
+            this.Controls.Add(this.EnvironmentTargetList);
             this.Controls.Add(this.btn_open);
             this.Controls.Add(this.btn_exit);
-            this.Controls.Add(this.EnvirnomentVariables);
+            this.Controls.Add(this.EnvironmentVariables);
             this.Controls.Add(this.grid);
             this.Controls.Add(this.refresh);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
@@ -218,11 +218,11 @@ namespace EnvironmentEditor
         public EnvironmentVariablesForm()
         {
             InitializeComponent();
-            EnvironmentTargetlsit.Items.Add(new EnvironmentEntry(TextHelper.GetText("@\u00198 \u000e0\u001b\u0002 \v?U&\u001f;\u0001!U&I2\u0004"), TextHelper.GetText("P\u00020 |\u0019*\u00012\u001f")));
-            EnvironmentTargetlsit.Items.Insert(0, new EnvironmentEntry(TextHelper.GetText("q%00=>.)?H\u0006&/<)>>;'/?0"), TextHelper.GetText("\u0010?Q)M=%+M\u0004")));
-            EnvironmentTargetlsit.DisplayMember = TextHelper.GetText("T\u0010(");
-            EnvironmentTargetlsit.ValueMember = TextHelper.GetText("1\u001f\u001e");
-            EnvironmentTargetlsit.SelectedIndex = 0;
+            EnvironmentTargetList.Items.Add(new EnvironmentEntry(TextHelper.GetText("@\u00198 \u000e0\u001b\u0002 \v?U&\u001f;\u0001!U&I2\u0004"), TextHelper.GetText("P\u00020 |\u0019*\u00012\u001f")));
+            EnvironmentTargetList.Items.Insert(0, new EnvironmentEntry(TextHelper.GetText("q%00=>.)?H\u0006&/<)>>;'/?0"), TextHelper.GetText("\u0010?Q)M=%+M\u0004")));
+            EnvironmentTargetList.DisplayMember = TextHelper.GetText("T\u0010(");
+            EnvironmentTargetList.ValueMember = TextHelper.GetText("1\u001f\u001e");
+            EnvironmentTargetList.SelectedIndex = 0;
         }
         private void btn_exit_Click(object sender, EventArgs e)
         {
@@ -231,19 +231,19 @@ namespace EnvironmentEditor
         private void Main_Load(object sender, EventArgs e)
         {
             refreshForm();
-            if (EnvirnomentVariables.Items.Count > 0)
-                EnvirnomentVariables.SelectedIndex = 0;
+            if (EnvironmentVariables.Items.Count > 0)
+                EnvironmentVariables.SelectedIndex = 0;
         }
 
         private void refresh_Click(object sender, EventArgs e)
         {
             refreshForm();
-            if (EnvirnomentVariables.Items.Count > 0)
-                EnvirnomentVariables.SelectedIndex = 0;
+            if (EnvironmentVariables.Items.Count > 0)
+                EnvironmentVariables.SelectedIndex = 0;
         }
         private EnvironmentVariableTarget GetTargetType() 
         {
-            String key = ((EnvironmentEntry)EnvironmentTargetlsit.SelectedItem).Key;
+            String key = ((EnvironmentEntry)EnvironmentTargetList.SelectedItem).Key;
 
             if (key == TextHelper.GetText("q%00=>.)?H\u0006&/<)>>;'/?0")) return EnvironmentVariableTarget.Process;
             if (key == TextHelper.GetText("\u0003$ =<")) return EnvironmentVariableTarget.User;
@@ -251,29 +251,29 @@ namespace EnvironmentEditor
             return EnvironmentVariableTarget.User;    
         }
 
-        private void EnvirnomentVariables_SelectedIndexChanged(object sender, EventArgs e)
+        private void EnvironmentVariables_SelectedIndexChanged(object sender, EventArgs e)
         {
-            updateEnvironmentVariable(EnvirnomentVariables.SelectedItem.ToString());
+            updateEnvironmentVariable(EnvironmentVariables.SelectedItem.ToString());
         }
-        private void EnviromentTargetlist_SelectedIndexChanged(object sender, EventArgs e)
+        private void EnvironmentTargetList_SelectedIndexChanged(object sender, EventArgs e)
         {
             refreshForm();
-            if (EnvirnomentVariables.Items.Count > 0)
-                EnvirnomentVariables.SelectedIndex = 0;
+            if (EnvironmentVariables.Items.Count > 0)
+                EnvironmentVariables.SelectedIndex = 0;
         }
         private void refreshForm() 
         {
-            String key = ((EnvironmentEntry)EnvironmentTargetlsit.SelectedItem).Key;
+            String key = ((EnvironmentEntry)EnvironmentTargetList.SelectedItem).Key;
             if (String.IsNullOrEmpty(key)) return;
 
-            EnvirnomentVariables.Items.Clear();
+            EnvironmentVariables.Items.Clear();
             grid.Rows.Clear();
             foreach ( System.Collections.DictionaryEntry de in Environment.GetEnvironmentVariables(GetTargetType()))
             {
-                EnvirnomentVariables.Items.Add(new EnvironmentEntry(de.Value.ToString(), de.Key.ToString()));
+                EnvironmentVariables.Items.Add(new EnvironmentEntry(de.Value.ToString(), de.Key.ToString()));
                 grid.Rows.Add(de.Key, de.Value);
             }
-            EnvirnomentVariables.Items.Insert(0, new EnvironmentEntry(TextHelper.GetText("ZHH"), TextHelper.GetText("OL8O6B")));
+            EnvironmentVariables.Items.Insert(0, new EnvironmentEntry(TextHelper.GetText("ZHH"), TextHelper.GetText("OL8O6B")));
         }
         private void updateEnvironmentVariable(String envvar) 
         {
@@ -303,7 +303,7 @@ namespace EnvironmentEditor
             p.attribute = TextHelper.GetText("8 ?O6BA4\u0012\u0016/?I6H");
             p.ShowDialog();
             p.Dispose();
-            updateEnvironmentVariable(EnvirnomentVariables.SelectedItem.ToString());
+            updateEnvironmentVariable(EnvironmentVariables.SelectedItem.ToString());
         }
         private void btn_open_Click(object sender, EventArgs e)
         {
@@ -323,7 +323,7 @@ namespace EnvironmentEditor
                 this.ContextMenuStrip_.Show((Control.MousePosition.X), (Control.MousePosition.Y));
             }
         }
-        private void changeEnvirontmentalVariablesasNoneToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void changeEnvironmentalVariablesasNoneToolStripMenuItem_Click(object sender, EventArgs e)
         {
             updateEnvirn_VariableDataBase(TextHelper.GetText("\u0003$ =<"));
         }
@@ -358,7 +358,7 @@ namespace EnvironmentEditor
             {
                 MessageBox.Show(TextHelper.GetText("=,7'^\u0002<+'9Rw"));
                 // refresh the gui
-                updateEnvironmentVariable(EnvirnomentVariables.SelectedItem.ToString());
+                updateEnvironmentVariable(EnvironmentVariables.SelectedItem.ToString());
             }
         }
 
@@ -381,7 +381,7 @@ namespace EnvironmentEditor
 
             value_changed.ShowDialog();
             value_changed.Dispose();
-            updateEnvironmentVariable(EnvirnomentVariables.SelectedItem.ToString());
+            updateEnvironmentVariable(EnvironmentVariables.SelectedItem.ToString());
         }
     }
 }
