@@ -297,19 +297,19 @@ namespace EnvironmentEditor
         private void grid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex == -1 || e.RowIndex >= grid.Rows.Count - 1 ) return;
-            VariableEditDialog p = new VariableEditDialog();
-            p.val = grid.Rows[e.RowIndex].Cells[0].Value.ToString();
-            p.tg  = GetTargetType();    
-            p.attribute = TextHelper.GetText("8 ?O6BA4\u0012\u0016/?I6H");
-            p.ShowDialog();
-            p.Dispose();
+            VariableEditDialog dialog = new VariableEditDialog();
+            dialog.variableName = grid.Rows[e.RowIndex].Cells[0].Value.ToString();
+            dialog.target  = GetTargetType();    
+            dialog.attribute = TextHelper.GetText("8 ?O6BA4\u0012\u0016/?I6H");
+            dialog.ShowDialog();
+            dialog.Dispose();
             updateEnvironmentVariable(EnvironmentVariables.SelectedItem.ToString());
         }
         private void btn_open_Click(object sender, EventArgs e)
         {
-            AddVariableDialog p = new AddVariableDialog();
-            p.ShowDialog();
-            p.Dispose();
+            AddVariableDialog dialog = new AddVariableDialog();
+            dialog.ShowDialog();
+            dialog.Dispose();
         }
         private void grid_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
@@ -325,11 +325,11 @@ namespace EnvironmentEditor
         }
         private void changeEnvironmentalVariablesasNoneToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            updateEnvirn_VariableDataBase(TextHelper.GetText("\u0003$ =<"));
+            changeEnvironmentalVariable(TextHelper.GetText("\u0003$ =<"));
         }
         private void changeEnvironmentalVariablesasValueToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            updateEnvirn_VariableDataBase(TextHelper.GetText("l:/?H2>= "));
+            changeEnvironmentalVariable(TextHelper.GetText("l:/?H2>= "));
         }
 
         private void deleteEnvironmentalVariablesToolStripMenuItem_Click(object sender, EventArgs e)
@@ -362,25 +362,25 @@ namespace EnvironmentEditor
             }
         }
 
-        private void updateEnvirn_VariableDataBase(String _attribute)
+        private void changeEnvironmentalVariable(String _attribute)
         {
             if (m_data.RowIndex == -1) return; // nothing has been selected
             if (m_data.RowIndex >= grid.Rows.Count - 1) return;
 
-            VariableEditDialog value_changed = new VariableEditDialog();
-            value_changed.tg = GetTargetType();
-            value_changed.attribute = _attribute;
+            VariableEditDialog dialog = new VariableEditDialog();
+            dialog.target = GetTargetType();
+            dialog.attribute = _attribute;
             if (_attribute == TextHelper.GetText("\u0003$ =<"))
             {
-                value_changed.val = TextHelper.GetText("");
+                dialog.variableName = TextHelper.GetText("");
             }
             else
             {
-                value_changed.val = grid.Rows[m_data.RowIndex].Cells[0].Value.ToString();
+                dialog.variableName = grid.Rows[m_data.RowIndex].Cells[0].Value.ToString();
             }
 
-            value_changed.ShowDialog();
-            value_changed.Dispose();
+            dialog.ShowDialog();
+            dialog.Dispose();
             updateEnvironmentVariable(EnvironmentVariables.SelectedItem.ToString());
         }
     }

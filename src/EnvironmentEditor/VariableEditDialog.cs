@@ -8,8 +8,8 @@ namespace EnvironmentEditor
         private System.Windows.Forms.TextBox txt_name;
         private System.Windows.Forms.TextBox txt_value;
         private System.Windows.Forms.Button btn_ok;
-        public string val;
-        public EnvironmentVariableTarget tg;
+        public string variableName;
+        public EnvironmentVariableTarget target;
         public string attribute;
 
         private void InitializeComponent()
@@ -69,14 +69,14 @@ namespace EnvironmentEditor
         private void VariableEditDialog_Load(object sender, EventArgs e)
         {
             this.Text = attribute;
-            txt_name.Text = val;
-            if (String.IsNullOrEmpty(val)) return;
-            txt_value.Text = Environment.GetEnvironmentVariable(val, tg);
+            txt_name.Text = variableName;
+            if (String.IsNullOrEmpty(variableName)) return;
+            txt_value.Text = Environment.GetEnvironmentVariable(variableName, target);
         }
         private void btn_ok_Click(object sender, EventArgs e)
         {
             if (String.IsNullOrEmpty(txt_name.Text)) return;
-            Environment.SetEnvironmentVariable(txt_name.Text, txt_value.Text, tg);
+            Environment.SetEnvironmentVariable(txt_name.Text, txt_value.Text, target);
             this.Close();
         }
     }
